@@ -3,13 +3,10 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using RENNONEX.Core;
-using RENNONEX.Core.Graphic;
-using RENNONEX.Core.SpriteBatchExt;
 using RENNONEX.Core.Animation;
 using RENNONEX.Core.Widgets;
 using RENNONEX.Core.Sound;
 using RENNONEX.Core.Timer;
-using RENNONEX.Core.Context;
 using RENNONEX.Core.Interfaces;
 using Fruits.Logic;
 

@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using RENNONEX.Core;
-using RENNONEX.Core.SpriteBatchExt;
-using RENNONEX.Core.Context;
 using RENNONEX.Core.Widgets;
 using RENNONEX.Core.Interfaces;
 using Fruits.Widgets;

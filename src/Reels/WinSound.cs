@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using RENNONEX.Core.Animation;
 using RENNONEX.Core.Interfaces;
 using RENNONEX.Core.Sound;
-using RENNONEX.Core.SpriteBatchExt;
 using RENNONEX.Core.Timer;
 using RENNONEX.Core.Widgets;
 using Fruits.Widgets;
