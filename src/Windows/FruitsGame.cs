@@ -49,10 +49,18 @@ namespace Fruits.Windows
         {
             if (payLines.WinCount > 0)
             {
-                winLines.StartLoading();
-                winLines.PlayAnimation();
-                winLines.PlayWinLineSound();
+                StartPresentation();
             }
+        }
+
+        /// <summary>
+        /// shows the won lines one by one with their sounds
+        /// </summary>
+        internal void StartPresentation()
+        {
+            winLines.StartLoading();
+            winLines.PlayAnimation();
+            winLines.PlayWinLineSound();
         }
 
         protected override void Update(GameTime gameTime)
