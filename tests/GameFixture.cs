@@ -42,7 +42,7 @@ namespace Fruits.Tests
         public GameFixture()
         {
             Console.SetOut(output);
-            new Thread(() => { foreach (Action action in queue.GetConsumingEnumerable()) action(); }).Start();
+            new Thread(() => { foreach (Action action in queue.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
             Do(() =>
             {
                 Game = new FruitsGame(Window(Example), 1);
