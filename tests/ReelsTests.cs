@@ -85,7 +85,6 @@ namespace Fruits.Tests
             f.Do(() =>
             {
                 f.Game.winLines.StopAnimation();
-                List<SlotLine> slotLines = f.Game.slotmachine.SlotLines;
                 try
                 {
                     Renew(GameFixture.Window("Seven Seven Seven Bell Seven Cherry Seven Plum Seven Lemon Orange Plum Seven Cherry Melon"));
