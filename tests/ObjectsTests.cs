@@ -66,6 +66,7 @@ namespace Fruits.Tests
         private class FrameAnimation : Animation
         {
             public List<int> Frames = new List<int>();
+            public int Drawn = -1;
 
             public FrameAnimation(IWidgetManager manager, IWidget parent)
                 : base(manager, parent)
@@ -76,13 +77,18 @@ namespace Fruits.Tests
             {
                 Frames.Add(animationFrame);
             }
+
+            protected override void DrawAnimation(SpriteBatch spriteBatch)
+            {
+                Drawn = animationIndex;
+            }
         }
 
         [Theory]
         [InlineData(AnimationType.Loop, -1, "1 2 0 1 2", true)]
-        // a one-shot stops at the wrap and hands on its last frame; StopAt stops on reaching its frame
-        [InlineData(AnimationType.OnceFinish, -1, "1 2 3 3", false)]
-        [InlineData(AnimationType.Loop, 2, "1 -1", false)]
+        // a one-shot stops at the wrap on its last frame; StopAt stops on reaching its frame; both keep it drawn
+        [InlineData(AnimationType.OnceFinish, -1, "1 2 2", false)]
+        [InlineData(AnimationType.Loop, 2, "1 2", false)]
         public void AnimationStepsItsFramesByTime(AnimationType type, int stopAt, string frames, bool enabled)
         {
             FrameAnimation animation = new FrameAnimation(f.Game.manager, f.Game.slotmachine);
@@ -97,12 +103,14 @@ namespace Fruits.Tests
             }
             Assert.Equal(frames, string.Join(" ", animation.Frames));
             Assert.Equal(enabled, animation.Enabled);
+            animation.Draw(null);
+            Assert.Equal(2, animation.Drawn);
         }
 
         [Fact]
         public void SlotAnimationStepsByFrameRateDelayAndLoop()
         {
-            // 12 fps steps a frame every 83 ms; the loop goes back to LoopAt and waits there
+            // 12 fps steps a frame every 83 ms; the loop shows the last frame, goes back to LoopAt and waits there
             SlotAnimation loop = new SlotAnimation(5) { StartDelay = TimeSpan.FromMilliseconds(200), LoopAt = 2, LoopWait = TimeSpan.FromMilliseconds(250) };
             loop.Enabled = true;
             List<int> frames = new List<int>();
@@ -111,7 +119,7 @@ namespace Fruits.Tests
                 loop.Update(Step(100));
                 frames.Add(loop.animationIndex);
             }
-            Assert.Equal(new[] { 0, 1, 2, 3, 2, 2, 2, 3, 2 }, frames);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 2, 2, 2, 3 }, frames);
 
             SlotAnimation once = new SlotAnimation(3) { Type = AnimationType.OnceFinish };
             int finished = 0;

@@ -99,7 +99,7 @@ namespace Fruits.Objects
         private bool enabled;
         private int animationFrameCount;
         private int animationFramesPerSecond;
-        internal int animationIndex;
+        internal int animationIndex = -1;
         private AnimationType animationType = AnimationType.Loop;
         private int totalAnimationFrames;
         private int stopAtIndex;
@@ -188,12 +188,12 @@ namespace Fruits.Objects
                 {
                     // For a one-shot animation, a wrap is detected when the index goes backwards.
                     // Setting Enabled to false then resets the index to -1, so it is set to the
-                    // frame count straight afterwards.
+                    // last frame straight afterwards.
                     Enabled = oldIndex <= animationIndex;
                     if (!Enabled)
                     {
                         // den letzten frame anzeigen
-                        animationIndex = AnimationFrameCount;
+                        animationIndex = AnimationFrameCount - 1;
                         UpdateAnimation(gameTime, animationIndex);
                     }
                 }
@@ -201,8 +201,11 @@ namespace Fruits.Objects
                 if (stoppingAt)
                 {
                     // StopAt disables the animation once it reaches the requested frame. That
-                    // disable also resets the index to -1 through the Enabled setter.
+                    // disable also resets the index to -1 and stopAtIndex to 0 through the Enabled
+                    // setter, so the index is set back to the frame it reached.
+                    int reachedIndex = animationIndex;
                     Enabled = animationIndex != stopAtIndex;
+                    if (!Enabled) animationIndex = reachedIndex;
                 }
 
                 if (oldIndex != animationIndex)
@@ -215,8 +218,9 @@ namespace Fruits.Objects
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            // An index of -1 means nothing has been shown yet, so nothing is drawn.
-            if (enabled && animationIndex >= 0)
+            // An index of -1 means nothing is shown, so nothing is drawn. A finished or stopped
+            // animation keeps showing the frame it ended on.
+            if (animationIndex >= 0)
             {
                 DrawAnimation(spriteBatch);
             }

@@ -154,9 +154,9 @@ namespace Fruits.Objects
                     {
                         animationIndex++;
 
-                        // The last frame index is never shown before wrapping. A looping animation
-                        // goes back to LoopAt once it reaches frameCount - 1.
-                        if (animationIndex >= animationFrameCount - 1)
+                        // A looping animation shows the last frame and then goes back to LoopAt; a
+                        // one-shot stops on the last frame.
+                        if (animationIndex >= animationFrameCount - (Type == AnimationType.Loop ? 0 : 1))
                         {
                             if (Type == AnimationType.Loop)
                             {

@@ -218,9 +218,8 @@ namespace Fruits.Reels
 
         public void UnloadContent()
         {
-            // currentLine only goes above 1 after a line sound has played, so the line sounds are
-            // only unloaded in that case.
-            if (currentLine > 1)
+            // The line sounds are unloaded on the same condition that LoadContent loads them.
+            if (wincount > 1)
             {
                 for (int i = 1; i <= 5; i++)
                 {
