@@ -8,8 +8,6 @@ using RENNONEX.Core.Widgets;
 using Fruits.Logic;
 using Fruits.Objects;
 
-using V = Fruits.Reels.ReelInfo;
-
 namespace Fruits.Reels
 {
     /// <summary>
@@ -52,8 +50,8 @@ namespace Fruits.Reels
             for (int reel = 0; reel < PayLine.Count && type != SlotAnimationType.None; reel++)
             {
                 SlotAnimation animation = AnimationFactory.CreateAnimation(type, manager);
-                animation.Width = V.CellWidth;
-                animation.Height = V.CellHeight;
+                animation.Width = ReelInfo.CellWidth;
+                animation.Height = ReelInfo.CellHeight;
                 animation.LoadContent(content);
                 animations.Add(animation);
             }
@@ -93,15 +91,15 @@ namespace Fruits.Reels
             cells = new Rectangle[PayLine.Count];
             for (int reel = 0; reel < cells.Length; reel++)
             {
-                cells[reel] = V.Cell(reel, PayLine.Rows[reel]);
+                cells[reel] = ReelInfo.Cell(reel, PayLine.Rows[reel]);
             }
             points = new Vector2[7];
             for (int reel = 0; reel < 5; reel++)
             {
-                points[reel + 1] = V.Cell(reel, PayLine.Rows[reel]).Center.ToVector2();
+                points[reel + 1] = ReelInfo.Cell(reel, PayLine.Rows[reel]).Center.ToVector2();
             }
-            points[0] = new Vector2(V.Cell(0, 0).Left, points[1].Y);
-            points[6] = new Vector2(V.Cell(4, 0).Right, points[5].Y);
+            points[0] = new Vector2(ReelInfo.Cell(0, 0).Left, points[1].Y);
+            points[6] = new Vector2(ReelInfo.Cell(4, 0).Right, points[5].Y);
         }
 
         /// <summary>

@@ -15,8 +15,6 @@ using Fruits.Objects;
 using Fruits.Widgets;
 using Fruits.EventArgs;
 
-using V = Fruits.Reels.ReelInfo;
-
 namespace Fruits.Reels
 {
     /// <summary>

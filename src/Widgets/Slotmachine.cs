@@ -7,8 +7,6 @@ using RENNONEX.Core.Widgets;
 using Fruits.Logic;
 using Fruits.Reels;
 
-using V = Fruits.Reels.ReelInfo;
-
 namespace Fruits.Widgets
 {
     /// <summary>
@@ -90,7 +88,7 @@ namespace Fruits.Widgets
             {
                 for (int reel = 0; reel < 5; reel++)
                 {
-                    Rectangle cell = V.Cell(reel, row);
+                    Rectangle cell = ReelInfo.Cell(reel, row);
                     cell.Inflate(-3, -3);
                     spriteBatch.Draw(texture, cell, lights[row, reel] ? FadeColor * 0.6f : FadeColor * 0.2f);
                 }
