@@ -205,7 +205,7 @@ namespace Fruits.Reels
                     // Passing false to SwitchEnabled only adds a marker and never clears the
                     // others, so after this loop every winning line's side marker is lit.
                     slotmachine.SwitchLightByLine(line.PayLine, false);
-                    slotmachine.WinLinePoints.SwitchEnabled((int)line.PayLine.Line - 1, false);
+                    slotmachine.WinLinePoints.SwitchEnabled(line.PayLine.Line - 1, false);
                 }
                 // wir fangen den Timer neu an, da wir schon ein ereignis vorher
                 // durch die Animation am laufen hatten
@@ -542,7 +542,7 @@ namespace Fruits.Reels
         {
             isLoading = true;
 
-            ContentManager content = (ContentManager)manager.ContentByName("winanimation");
+            ContentManager content = manager.ContentByName("winanimation");
 
             ManualLoadContent(content);
             // The jingle is picked from the win multiplier, which is total win divided by stake.
@@ -629,7 +629,7 @@ namespace Fruits.Reels
             slotmachine.SwitchLightByLine(line.PayLine, true);
             // Line numbers start at 1 while marker indices start at 0. Passing true lights only
             // this line's marker.
-            slotmachine.WinLinePoints.SwitchEnabled((int)line.PayLine.Line - 1, true);
+            slotmachine.WinLinePoints.SwitchEnabled(line.PayLine.Line - 1, true);
         }
 
         /// <summary>
