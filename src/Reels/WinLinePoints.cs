@@ -128,11 +128,11 @@ namespace Fruits.Reels
         {
             // The entries are ordered by line number, not by screen position. Line 1 sits at the
             // middle row, and lines 4 and 5 are at the top and bottom.
-            drawPositions[0] = new Vector2(6, 310) + ReelInfo.ReelOffset;
-            drawPositions[1] = new Vector2(6, 123) + ReelInfo.ReelOffset;
-            drawPositions[2] = new Vector2(6, 497) + ReelInfo.ReelOffset;
-            drawPositions[3] = new Vector2(6,  57) + ReelInfo.ReelOffset;
-            drawPositions[4] = new Vector2(6, 563) + ReelInfo.ReelOffset;
+            drawPositions[0] = new Vector2(leftX, 310) + ReelInfo.ReelOffset;
+            drawPositions[1] = new Vector2(leftX, 123) + ReelInfo.ReelOffset;
+            drawPositions[2] = new Vector2(leftX, 497) + ReelInfo.ReelOffset;
+            drawPositions[3] = new Vector2(leftX,  57) + ReelInfo.ReelOffset;
+            drawPositions[4] = new Vector2(leftX, 563) + ReelInfo.ReelOffset;
             drawPositions[5] = drawPositions[0] + new Vector2(1224, 0);
             drawPositions[6] = drawPositions[1] + new Vector2(1224, 0);
             drawPositions[7] = drawPositions[2] + new Vector2(1224, 0);
