@@ -18,7 +18,7 @@ namespace Fruits.Objects
         private bool enabled;
         internal bool isLoaded;
         private bool loop;
-        internal bool animation;
+        internal bool animating;
         public int LoopAt;
         public int Width;
         public int Height;
@@ -92,7 +92,7 @@ namespace Fruits.Objects
                     animationIndex = StartIndex;
                     elapsedTime = 0f;
                     loop = false;
-                    animation = value;
+                    animating = value;
                     if (StartDelay != TimeSpan.Zero) startWait.Start(StartDelay);
                 }
             }
@@ -110,7 +110,7 @@ namespace Fruits.Objects
         {
             get
             {
-                return animation;
+                return animating;
             }
         }
 
@@ -127,7 +127,7 @@ namespace Fruits.Objects
         {
             if (Enabled)
             {
-                if (animation)
+                if (animating)
                 {
                     // wenn wir einen StartTimeyout haben, so berücksichtigen wir dies
                     if (StartDelay != TimeSpan.Zero)
@@ -186,7 +186,7 @@ namespace Fruits.Objects
                             {
                                 // A non-looping animation stops here and raises OnFinished once.
                                 // Update then clears enabled on the next call.
-                                animation = false;
+                                animating = false;
                                 if (OnFinished != null)
                                 {
                                     OnFinished(this, System.EventArgs.Empty);
